@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Data.Entity;
 using System.Globalization;
+using System.Linq.Expressions;
 using System.Text;
 
 namespace TELMEVIK.Facade.WS.Timbrado.Framework
@@ -189,6 +190,80 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
                 }
 
             }
+            return Result;
+        }
+
+        List<PaysheetVM> GetPaysheets(int ClientId, string FechaInicialPago, string FechaFinalPago, Expression<Func<timbre, bool>> Filtro)
+        {
+            DateTime Inicio = DateTime.ParseExact(FechaInicialPago, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            DateTime Fin = DateTime.ParseExact(FechaFinalPago, "yyyy-MM-dd", CultureInfo.InvariantCulture);
+
+            return (from t in Context.timbres.Where(Filtro)
+                    join n in Context.timbresnominas on t.idtimbre equals n.idtimbre
+                    join x in Context.timbres_xml on t.idtimbre equals x.idtimbre
+                    where t.idcliente == ClientId && n.fechainicialpago >= Inicio && n.fechafinalpago <= Fin
+                    select new PaysheetVM() { TimbreId = t.idtimbre, UuId = t.uuid, Date = t.fecha.Value, Xml = x.xml }).ToList();
+        }
+
+        public GetCFDICommissionBySeriesResponse GetCFDICommissionBySeries(string Usuario, string Password, string FechaInicialPago, string FechaFinalPago, string ListaSerie)
+        {
+            GetCFDICommissionBySeriesResponse Result = new GetCFDICommissionBySeriesResponse();
+            List<PaysheetVM> Rows;
+            List<string> Series;
+            string DirectoryPath;
+            int ClientId;
+
+            if (!IsValidUser(Usuario, Password))
+            {
+                Result.WasSuccessFul = 0;
+                Result.Exception = "Las credenciales no son válidas.";
+                return Result;
+            }
+            if (AreValidDates(Result, FechaInicialPago, FechaFinalPago).WasSuccessFul == 0)
+                return Result;
+
+            ClientId = GetClientId(Usuario, Password);
+            Series = ListaSerie.Split(',').Select(s => s.Trim()).ToList();
+            Rows = GetPaysheets(ClientId, FechaInicialPago, FechaFinalPago, t => Series.Contains(t.serie));
+            if (Rows.Count > Settings.Default.MaxNumberOfRows)
+            {
+                Result.WasSuccessFul = 0;
+                Result.Exception = "El número de registros (" + Rows.Count + ") excede el máximo permitido (" + Settings.Default.MaxNumberOfRows + ").";
+                return Result;
+            }
+            DirectoryPath = SetZipDirectory(Rows, ClientId);
+            Result.NumberXMLFiles = GetNumArchivos(DirectoryPath);
+            Result.FileZipped = File.ReadAllBytes(GetZipFilePath(DirectoryPath, ClientId));
+            return Result;
+        }
+
+        public GetCFDIPayrollByGroupCalendarResponse GetCFDIPayrollByGroupCalendar(string Usuario, string Password, string FechaInicialPago, string FechaFinalPago, string GrupoCalendario)
+        {
+            GetCFDIPayrollByGroupCalendarResponse Result = new GetCFDIPayrollByGroupCalendarResponse();
+            List<PaysheetVM> Rows;
+            string DirectoryPath;
+            int ClientId;
+
+            if (!IsValidUser(Usuario, Password))
+            {
+                Result.WasSuccessFul = 0;
+                Result.Exception = "Las credenciales no son válidas.";
+                return Result;
+            }
+            if (AreValidDates(Result, FechaInicialPago, FechaFinalPago).WasSuccessFul == 0)
+                return Result;
+
+            ClientId = GetClientId(Usuario, Password);
+            Rows = GetPaysheets(ClientId, FechaInicialPago, FechaFinalPago, t => t.datosadicionales == GrupoCalendario);
+            if (Rows.Count > Settings.Default.MaxNumberOfRows)
+            {
+                Result.WasSuccessFul = 0;
+                Result.Exception = "El número de registros (" + Rows.Count + ") excede el máximo permitido (" + Settings.Default.MaxNumberOfRows + ").";
+                return Result;
+            }
+            DirectoryPath = SetZipDirectory(Rows, ClientId);
+            Result.NumberXMLFiles = GetNumArchivos(DirectoryPath);
+            Result.FileZipped = File.ReadAllBytes(GetZipFilePath(DirectoryPath, ClientId));
             return Result;
         }
 
