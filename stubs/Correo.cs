@@ -1,5 +1,6 @@
 // Stand-in for the maker's mail library (TELMEVIK.Utilerias), which no registry serves: the members that
-// ManageMail calls, sending through System.Net.Mail with the host, port and sender of system.net/mailSettings.
+// ManageMail calls, sending through System.Net.Mail with the host, port and sender of system.net/mailSettings, and
+// the namespace TELMEVIK.Utilerias.Facade that IAXProvidentService.cs imports.
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Mail;

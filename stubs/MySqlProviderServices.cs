@@ -182,7 +182,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Stubs
                 return "(" + Expression(((DbBinaryExpression)Expr).Left) + " " + Operator + " " + Expression(((DbBinaryExpression)Expr).Right) + ")";
             switch (Expr)
             {
-                case DbPropertyExpression Property:
+                case DbPropertyExpression _:
                     List<string> Path = new List<string>();
                     for (; Expr is DbPropertyExpression Member; Expr = Member.Instance)
                         Path.Insert(0, Member.Property.Name);
@@ -193,7 +193,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Stubs
                     return "@" + Name;
                 case DbParameterReferenceExpression Parameter:
                     return "@" + Parameter.ParameterName;
-                case DbNullExpression Null:
+                case DbNullExpression _:
                     return "NULL";
                 case DbIsNullExpression IsNull:
                     return "(" + Expression(IsNull.Argument) + " IS NULL)";
