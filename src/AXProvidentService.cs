@@ -5,7 +5,7 @@ using System;
 
 namespace TELMEVIK.Facade.WS.Timbrado
 {
-    public class AXProvidentService : IAXProvidentService
+    public class AXProvidentService : IAXProvidentService, IDisposable
     {
         ManageTimbrar _ManageTimbrar;
 
@@ -17,7 +17,7 @@ namespace TELMEVIK.Facade.WS.Timbrado
             _ManageTimbrar = new ManageTimbrar(Context);
         }
 
-        ~AXProvidentService()
+        public void Dispose()
         {
             _ManageTimbrar = null;
             if(Context != null)

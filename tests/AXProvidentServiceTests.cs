@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net.Configuration;
 using System.Text;
 using Ionic.Zip;
 using TELMEVIK.Facade.WS.Timbrado.Models;
@@ -80,6 +82,24 @@ namespace TELMEVIK.Facade.WS.Timbrado.Tests
             Assert.Equal(".csv", Path.GetExtension(Directory.GetFiles(Folder, "*_" + ClientId + ".*").Single()));
             providentregistroid Row = Context.providentregistroids.Where(r => r.idprovident == ClientId).Single();
             Assert.Equal(new object[] { ClientId, 3, 3, (sbyte)1, "S12" }, new object[] { Row.idcliente, Row.numerodocumentos, Row.numerodocumentosprov, Row.statusoperacion, Row.semana });
+
+            int Corta = ++NextId;
+            Assert.True(Service.RecibeArchivo(Usuario, "secreto", 1, Convert.ToBase64String(Encoding.UTF8.GetBytes("encabezado\n1,2,3\n")), Corta).Exitoso);
+            Assert.Null(Context.providentregistroids.Where(r => r.idprovident == Corta).Single().semana);
+
+            SmtpNetworkElement Smtp = ((SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp")).Network;
+            int Puerto = Smtp.Port, SinCorreo = ++NextId;
+            Smtp.Port = 1;
+            try
+            {
+                Assert.True(Service.RecibeArchivo(Usuario, "secreto", 3, Csv(3), SinCorreo).Exitoso);
+            }
+            finally
+            {
+                Smtp.Port = Puerto;
+            }
+            Assert.Equal(".csv", Path.GetExtension(Directory.GetFiles(Folder, "*_" + SinCorreo + ".*").Single()));
+            Assert.Single(Context.providentregistroids.Where(r => r.idprovident == SinCorreo).ToList());
         }
 
         [Fact]

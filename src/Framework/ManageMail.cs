@@ -135,13 +135,12 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
 
                 MailMessage.SendMail();
 
-                // This is reached only after SendMail returns, and every exception is rethrown, so
-                // the method returns true or throws and never returns false.
+                // This is reached only after SendMail returns; a failure is logged and returns false.
                 sendMail = true;
             }
             catch (Exception ex)
             {
-                throw ex;
+                File.AppendAllText(Settings.Default.LogPath + "Log.txt", DateTime.Now.ToString("s") + " | Error al enviar el correo. Mensaje:" + ex.Message + Environment.NewLine);
             }
             finally
             {

@@ -44,7 +44,8 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
             }
             catch(Exception Ex)
             {
-                File.WriteAllText(Settings.Default.LogPath + "Log.txt", "Error al obtener el Idcliente. Mensaje:" + Ex.Message + Environment.NewLine + "StackTrace: " + Ex.StackTrace + Environment.NewLine + "InnerException: " + (Ex.InnerException == null ? "No tiene InnerException" : Ex.InnerException.Message));
+                File.AppendAllText(Settings.Default.LogPath + "Log.txt", "Error al obtener el Idcliente. Mensaje:" + Ex.Message + Environment.NewLine + "StackTrace: " + Ex.StackTrace + Environment.NewLine + "InnerException: " + (Ex.InnerException == null ? "No tiene InnerException" : Ex.InnerException.Message));
+                throw;
             }
             finally
             {
@@ -69,7 +70,8 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
             }
             catch (Exception Ex)
             {
-                File.WriteAllText(Settings.Default.LogPath + "Log.txt", "Error en el método IsValidUser. Mensaje:" + Ex.Message + Environment.NewLine + "StackTrace: " + Ex.StackTrace + Environment.NewLine + "InnerException: " + (Ex.InnerException == null ? "No tiene InnerException" : Ex.InnerException.Message));
+                File.AppendAllText(Settings.Default.LogPath + "Log.txt", "Error en el método IsValidUser. Mensaje:" + Ex.Message + Environment.NewLine + "StackTrace: " + Ex.StackTrace + Environment.NewLine + "InnerException: " + (Ex.InnerException == null ? "No tiene InnerException" : Ex.InnerException.Message));
+                throw;
             }
             finally
             {
@@ -353,7 +355,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
                             " .<br />";                        
                         _ManageMail.SendMail(Settings.Default.NotificationMails, string.Empty, string.Empty, Mensaje, Headers, false);
                     }
-                    if (Lines.Length > 1)
+                    if (Lines.Length > 1 && Lines[1].Split(',').Length > 25)
                     {
                         Mensaje = Lines[1];
                         providentregistroid.semana = Mensaje.Split(',')[25].Trim();
@@ -378,7 +380,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
                 Resultado.Exitoso = false;
                 Resultado.CodigoError = CodigoErrorEnum.CodigoError.GENERAL;
                 Resultado.MensajeError = "Ha sucedido un error, por favor intenta más tarde.";
-                File.WriteAllText(Settings.Default.LogPath + "Log.txt", "Mensaje:" + Ex.Message + Environment.NewLine + "StackTrace: " + Ex.StackTrace + Environment.NewLine + "InnerException: " + (Ex.InnerException == null ? "No tiene InnerException" : Ex.InnerException.Message));
+                File.AppendAllText(Settings.Default.LogPath + "Log.txt", "Mensaje:" + Ex.Message + Environment.NewLine + "StackTrace: " + Ex.StackTrace + Environment.NewLine + "InnerException: " + (Ex.InnerException == null ? "No tiene InnerException" : Ex.InnerException.Message));
             }
             finally
             {
