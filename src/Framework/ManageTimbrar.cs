@@ -277,7 +277,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
             string FileName = string.Empty;
             string Mensaje = string.Empty;
             string ZipFilePath = string.Empty;
-            Guid Apichilon = Guid.NewGuid();
+            Guid Identificador = Guid.NewGuid();
             providentregistroid providentregistroid= null;
             RespuestaConsulta Resultado = null;
             byte[] FileContent;
@@ -285,7 +285,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
 
             try
             {
-                FileName = Apichilon.ToString() + "_" + Id;
+                FileName = Identificador.ToString() + "_" + Id;
                 Headers = new string[] {};
                 
                 Resultado = new RespuestaConsulta() { Id = Id };
