@@ -273,10 +273,8 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
         {
             DateTime Fecha = DateTime.Now.Date;
             string DirectoryPath = string.Empty;
-            string LogFilePath = string.Empty;
             string FileName = string.Empty;
             string Mensaje = string.Empty;
-            string ZipFilePath = string.Empty;
             Guid Identificador = Guid.NewGuid();
             providentregistroid providentregistroid= null;
             RespuestaConsulta Resultado = null;
@@ -309,9 +307,6 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
                     if (!Directory.Exists(Settings.Default.LogPath))
                         Directory.CreateDirectory(Settings.Default.LogPath);
 
-                    LogFilePath = Settings.Default.LogPath + "Log.txt";
-                    LogFilePath = Settings.Default.LogPath + FileName + ".txt";
-                                        
                     if (!Directory.Exists(DirectoryPath))
                         Directory.CreateDirectory(DirectoryPath);
                     DirectoryPath = DirectoryPath + Fecha.Month.ToString().PadLeft(2, '0') + "/";
@@ -357,8 +352,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
                     }
                     if (Lines.Length > 1 && Lines[1].Split(',').Length > 25)
                     {
-                        Mensaje = Lines[1];
-                        providentregistroid.semana = Mensaje.Split(',')[25].Trim();
+                        providentregistroid.semana = Lines[1].Split(',')[25].Trim();
                     }
                     Context.providentregistroids.Add(providentregistroid);
                     Context.SaveChanges();
