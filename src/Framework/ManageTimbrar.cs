@@ -279,12 +279,12 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
             providentregistroid providentregistroid= null;
             RespuestaConsulta Resultado = null;
             byte[] FileContent;
-            string[] Lines, Headers;
+            string[] Lines, Attachments;
 
             try
             {
                 FileName = Identificador.ToString() + "_" + Id;
-                Headers = new string[] {};
+                Attachments = new string[] {};
                 
                 Resultado = new RespuestaConsulta() { Id = Id };
 
@@ -337,7 +337,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
 
                         providentregistroid.statusoperacion = 1;
                                                                                                 
-                        _ManageMail.SendMail(Settings.Default.NotificationMails, string.Empty, string.Empty, Mensaje, Headers, true);
+                        _ManageMail.SendMail(Settings.Default.NotificationMails, string.Empty, string.Empty, Mensaje, Attachments, true);
                     }
                     else
                     {
@@ -348,7 +348,7 @@ namespace TELMEVIK.Facade.WS.Timbrado.Framework
                             ").<br />N&uacute;mero de n&oacute;minas proporcionado por el usuario: " + Cuenta +
                             " .<br />N&uacute;mero de n&oacute;minas en el documento: " + (Lines.Length - 1) + 
                             " .<br />";                        
-                        _ManageMail.SendMail(Settings.Default.NotificationMails, string.Empty, string.Empty, Mensaje, Headers, false);
+                        _ManageMail.SendMail(Settings.Default.NotificationMails, string.Empty, string.Empty, Mensaje, Attachments, false);
                     }
                     if (Lines.Length > 1 && Lines[1].Split(',').Length > 25)
                     {
